@@ -65,10 +65,10 @@ namespace SQDRInfo
             {
                 Console.WriteLine("Group " + group);
                 Print("  ", ops.GetGroupInfo(sqdr, group));
-                ArrayList members = ops.GetGroupMembers(sqdr, group);
-                Console.WriteLine("  Members: " + String.Join(", ", (string[])members.ToArray(typeof(string))));
+                string[] members = (string[])ops.GetGroupMembers(sqdr, group).ToArray(typeof(string));
+                Console.WriteLine("  Members: " + String.Join(", ", members));
                 ArrayList groupSubs = new ArrayList();
-                foreach (TargetCheckerStatistic stat in ops.RunTargetChecker(sqdr, group, (string[])members.ToArray(typeof(string))))
+                foreach (TargetCheckerStatistic stat in ops.RunTargetChecker(sqdr, group, members))
                 {
                     Console.WriteLine("  Subscription " + stat.GetSourceName() + "." + stat.GetSubName() + " -> " + stat.GetDestName()
                         + ": source " + stat.GetSrcCount() + ", delta " + stat.GetDeltaCount() + ", destination " + stat.GetDestCount()
