@@ -93,12 +93,12 @@ namespace SQDRSVCLib
 
         public ADODB.Recordset GetGroup(string groupName)
         {
-            return Rows(groups.Where(g => (string)g["GroupName"] == groupName));
+            return Rows(groups.Where(g => InGroup(g, groupName)));
         }
 
         public ADODB.Recordset EnumerateGroupMembers(string groupName)
         {
-            return Rows(subscriptions.Where(s => (string)s["GroupName"] == groupName).Select(s => new JObject(
+            return Rows(subscriptions.Where(s => InGroup(s, groupName)).Select(s => new JObject(
                 new JProperty("GroupName", s["GroupName"]),
                 new JProperty("SourceName", s["SourceName"]),
                 new JProperty("SubscriptionName", s["SubscriptionName"]))));
@@ -121,7 +121,7 @@ namespace SQDRSVCLib
 
         public ADODB.Recordset GetGroupMemberStatistics(string group, string source, string sub)
         {
-            return Rows(FindSubscriptions(source, sub).Where(s => (string)s["GroupName"] == group).Select(s => (JObject)s["statistics"]));
+            return Rows(FindSubscriptions(source, sub).Where(s => InGroup(s, group)).Select(s => (JObject)s["statistics"]));
         }
 
         /// <summary>
@@ -130,10 +130,10 @@ namespace SQDRSVCLib
         /// </summary>
         public void TargetChecker(string groupName, string sub)
         {
-            JObject s = subscriptions.FirstOrDefault(x => (string)x["GroupName"] == groupName && (string)x["SubscriptionName"] == sub);
+            JObject s = subscriptions.FirstOrDefault(x => IsOf(x, groupName, sub));
             if (s == null)
                 throw new COMException("No subscription " + sub + " in group " + groupName);
-            checkResults.RemoveAll(r => (string)r["GroupName"] == groupName && (string)r["SubscriptionName"] == sub);
+            checkResults.RemoveAll(r => IsOf(r, groupName, sub));
             checkResults.Add(new JObject(
                 new JProperty("GroupName", groupName),
                 new JProperty("SubscriptionName", sub),
@@ -149,7 +149,7 @@ namespace SQDRSVCLib
 
         public ADODB.Recordset GetTargetCheckResults(string groupName, string sub)
         {
-            return Rows(checkResults.Where(r => (string)r["GroupName"] == groupName && (string)r["SubscriptionName"] == sub));
+            return Rows(checkResults.Where(r => IsOf(r, groupName, sub)));
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace SQDRSVCLib
             JObject group = new JObject();
             for (int i = 0; i < rs.Fields.Count; i++)
                 group[rs.Fields[i].Name] = new JValue(rs.Fields[i].Value);
-            int index = groups.FindIndex(g => (string)g["GroupName"] == (string)group["GroupName"]);
+            int index = groups.FindIndex(g => InGroup(g, (string)group["GroupName"]));
             if (index < 0)
                 groups.Add(group);
             else
@@ -172,10 +172,10 @@ namespace SQDRSVCLib
         public void RenameGroup(string groupName, string newGroupName)
         {
             JObject group = FindGroup(groupName);
-            if (groups.Any(g => (string)g["GroupName"] == newGroupName))
+            if (groups.Any(g => InGroup(g, newGroupName)))
                 throw new COMException("Group " + newGroupName + " already exists");
             group["GroupName"] = newGroupName;
-            foreach (JObject s in subscriptions.Where(x => (string)x["GroupName"] == groupName))
+            foreach (JObject s in subscriptions.Where(x => InGroup(x, groupName)))
                 s["GroupName"] = newGroupName;
         }
 
@@ -186,7 +186,7 @@ namespace SQDRSVCLib
         public void DeleteGroup(string groupName, int deleteSubs)
         {
             groups.Remove(FindGroup(groupName));
-            foreach (JObject s in subscriptions.Where(x => (string)x["GroupName"] == groupName).ToList())
+            foreach (JObject s in subscriptions.Where(x => InGroup(x, groupName)).ToList())
             {
                 if (deleteSubs != 0)
                     subscriptions.Remove(s);
@@ -206,10 +206,23 @@ namespace SQDRSVCLib
 
         private JObject FindGroup(string groupName)
         {
-            JObject group = groups.FirstOrDefault(g => (string)g["GroupName"] == groupName);
+            JObject group = groups.FirstOrDefault(g => InGroup(g, groupName));
             if (group == null)
                 throw new COMException("Unknown group " + groupName);
             return group;
+        }
+
+        private static bool InGroup(JObject row, string groupName)
+        {
+            return (string)row["GroupName"] == groupName;
+        }
+
+        /// <summary>
+        /// Whether the row, a subscription or a check result, is the subscription sub of the group.
+        /// </summary>
+        private static bool IsOf(JObject row, string groupName, string sub)
+        {
+            return InGroup(row, groupName) && (string)row["SubscriptionName"] == sub;
         }
 
         private IEnumerable<JObject> FindSubscriptions(string source, string subName)
