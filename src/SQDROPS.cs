@@ -100,7 +100,10 @@ namespace SQDRInfo
                 if (rs == null)
                     return returnValue;
                 if (rs.EOF == true)
+                {
+                    rs.Close();
                     return returnValue;
+                }
                 rs.MoveFirst();
                 // The first row is read before the loop, so the loop starts on the second row. The
                 // cast throws if the column is not a string, and that is caught below.
@@ -111,8 +114,6 @@ namespace SQDRInfo
                     returnValue.Add((string)rs.Fields[0].UnderlyingValue);
                     rs.MoveNext();
                 }
-                // On the early returns above the recordset is left open, and only the catch path
-                // closes it as well.
                 rs.Close();
             }
             catch (Exception ex)
@@ -145,7 +146,10 @@ namespace SQDRInfo
                     return returnValue;
 
                 if (rs.EOF == true)
+                {
+                    rs.Close();
                     return returnValue;
+                }
 
                 rs.MoveFirst();
                 for (int i = 0; i < rs.Fields.Count; i++)
@@ -190,7 +194,10 @@ namespace SQDRInfo
                 if (rs == null)
                     return returnValue;
                 if (rs.EOF == true)
+                {
+                    rs.Close();
                     return returnValue;
+                }
                 while (rs.EOF == false)
                 {
                     returnValue.Add(rs.Fields[2].Value);
@@ -227,7 +234,10 @@ namespace SQDRInfo
                 if (rs == null)
                     return returnValue;
                 if (rs.EOF == true)
+                {
+                    rs.Close();
                     return returnValue;
+                }
                 rs.MoveFirst();
                 for (int i = 0; i < rs.Fields.Count; i++)
                 {
@@ -268,7 +278,10 @@ namespace SQDRInfo
                 if (rs == null)
                     return returnValue;
                 if (rs.EOF == true)
+                {
+                    rs.Close();
                     return returnValue;
+                }
                 rs.MoveFirst();
                 Object[] info = new Object[1];
                 info[0] = rs.Fields[6].Value;
@@ -290,8 +303,8 @@ namespace SQDRInfo
         }
 
         /// <summary>
-        /// Returns one list per input item: a leading ["Name", sub] pair followed by that member's
-        /// statistics pairs.
+        /// Returns one list per input item that has statistics: a leading ["Name", sub] pair
+        /// followed by that member's statistics pairs.
         /// </summary>
         public System.Collections.ArrayList GetGroupStatistics(SQDRSVCLib.ISQDataReplicator sqdr, System.Collections.ArrayList alIn)
         {
@@ -305,12 +318,15 @@ namespace SQDRInfo
                 {
                     System.Collections.ArrayList options = new System.Collections.ArrayList();
                     rs = sqdr.GetGroupMemberStatistics(myRowIn.group, myRowIn.source, myRowIn.sub);
-                    // A null or empty result for any member stops the whole loop, so later members
-                    // are not reported, although earlier ones are kept.
+                    // A member with a null or empty result is left out, and the loop goes on with
+                    // the next member.
                     if (rs == null)
-                        return returnValue;
+                        continue;
                     if (rs.EOF == true)
-                        return returnValue;
+                    {
+                        rs.Close();
+                        continue;
+                    }
                     rs.MoveFirst();
                     Object[] name = new Object[2];
                     name[0] = "Name";
@@ -344,9 +360,9 @@ namespace SQDRInfo
         }
 
         /// <summary>
-        /// Runs the checker for each named subscription and then reads its results. The first
-        /// failure shows one dialog naming that subscription and returns the statistics gathered
-        /// before it.
+        /// Runs the checker for each named subscription and then reads its results; a subscription
+        /// with no results is left out. The first failure shows one dialog naming that subscription
+        /// and returns the statistics gathered before it.
         /// </summary>
         public System.Collections.ArrayList RunTargetChecker(SQDRSVCLib.ISQDataReplicator sqdr, string groupName, string[] subNames)
         {
@@ -373,9 +389,12 @@ namespace SQDRInfo
                     }
                     rs = sqdr.GetTargetCheckResults(groupName, sub);
                     if (rs == null)
-                        return returnValue;
+                        continue;
                     if (rs.EOF == true)
-                        return returnValue;
+                    {
+                        rs.Close();
+                        continue;
+                    }
                     rs.MoveFirst();
                     for (int i = 0; i < rs.Fields.Count; i++)
                     {

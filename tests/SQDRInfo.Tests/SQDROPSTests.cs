@@ -103,12 +103,12 @@ namespace SQDRInfo.Tests
         }
 
         [Fact]
-        public void GroupStatisticsStopAtTheFirstMemberNotInTheGroup()
+        public void GroupStatisticsLeaveOutAMemberNotInTheGroup()
         {
             ArrayList members = new ArrayList { new SourceGroupSub("DB2PROD", "Finance", "GL_JOURNAL"), new SourceGroupSub("ORASALES", "Finance", "ORDERS"),
                 new SourceGroupSub("DB2PROD", "Finance", "AP_INVOICE") };
             ArrayList result = ops.GetGroupStatistics(sqdr, members);
-            Assert.Equal("Name=GL_JOURNAL", Pairs((ArrayList)Assert.Single(result))[0]);
+            Assert.Equal(new[] { "Name=GL_JOURNAL", "Name=AP_INVOICE" }, result.Cast<ArrayList>().Select(options => Pairs(options)[0]));
         }
 
         [Fact]
